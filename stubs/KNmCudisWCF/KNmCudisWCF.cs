@@ -46,6 +46,11 @@ namespace KNmCudisWCF
             return datos.ToArray();
         }
 
+        string Primero(object[] pDataIN)
+        {
+            return pDataIN == null || pDataIN.Length == 0 ? "" : Convert.ToString(pDataIN[0]);
+        }
+
         object Paquete(Dictionary<string, object> pTabla, string pStNombre)
         {
             object paquete;
@@ -57,12 +62,12 @@ namespace KNmCudisWCF
         {
             pDataOUT = null;
             pStError = "";
-            if (pDataIN == null || pDataIN.Length == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
+            if (Primero(pDataIN) == "")
             {
                 pStError = "Usuario no valido";
                 return 1;
             }
-            g_usuario = Convert.ToString(pDataIN[0]);
+            g_usuario = Primero(pDataIN);
             pDataOUT = new object[] { "Bienvenido " + g_usuario, pDataIN.Length };
             return 0;
         }
@@ -161,7 +166,7 @@ namespace KNmCudisWCF
             Sesion();
             pDataOUT = null;
             pStError = "";
-            if (pDataIN == null || pDataIN.Length == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
+            if (Primero(pDataIN) == "")
             {
                 pStError = "Sentencia SQL vacia";
                 return 1;
