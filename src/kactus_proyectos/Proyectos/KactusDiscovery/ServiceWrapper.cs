@@ -2,14 +2,14 @@ using System.ServiceModel;
 
 namespace KactusDiscovery
 {
-    // Canal WCF hacia el servicio valueB del servidor de aplicaciones valueA (host:puerto)
+    // Canal WCF hacia el servicio pStServicio del servidor de aplicaciones pStServidor (host:puerto)
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStServicio)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + pStServidor + "/" + pStServicio);
             Channel = factory.CreateChannel();
         }
     }

@@ -9,7 +9,7 @@ namespace KNmCudisBD
     [Guid("EB2CD8A1-6F68-48B8-97D3-CD76108798DD")]
     public interface IKNmCudis
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
 
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
@@ -33,8 +33,8 @@ namespace KNmCudisBD
         Object g_data_in;
         Object g_data_out;
         String g_Txterror;
-        String g_valueA;
-        String g_valueB;
+        String g_Servidor;
+        String g_Servicio;
 
         public KNmCudis()
         {
@@ -42,7 +42,7 @@ namespace KNmCudisBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -50,11 +50,11 @@ namespace KNmCudisBD
 
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<KNmCudisBD.ServiceReference.IKNmCudisWCF>(valueA, valueB).Channel;  
+            g_Servidor = pStServidor;
+            g_Servicio = pStServicio;
+            com = new KactusDiscovery.ServiceWrapper<KNmCudisBD.ServiceReference.IKNmCudisWCF>(pStServidor, pStServicio).Channel;  
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
