@@ -434,8 +434,7 @@ namespace KNmCudisBD
             try
             {
                 Object[] P = (Object[])pDataIN;                
-                int f=com.GenerarRMT(P);
-                return f;
+                return com.GenerarRMT(P);
             }
             catch (System.ServiceModel.FaultException err)
             {
